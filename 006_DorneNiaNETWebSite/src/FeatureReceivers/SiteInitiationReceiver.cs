@@ -1,0 +1,43 @@
+using System.Security.Permissions;
+using Microsoft.SharePoint;
+using Microsoft.SharePoint.Administration;
+using Microsoft.SharePoint.Security;
+using Microsoft.SharePoint.WebControls;
+using DorneNia.NET.Core.Global.ConfigurationSettingsReader;
+
+namespace DorneNia.NET.Web.Site.FeatureReceivers
+{
+	public class SiteInitiationReceiver : SPFeatureReceiver
+	{
+		public override void FeatureActivated(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
+		{
+			InitSite(properties);
+		}
+
+		public override void FeatureDeactivating(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
+		{
+		}
+
+		public override void FeatureInstalled(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
+		{
+		}
+
+		public override void FeatureUninstalling(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
+		{
+		}
+
+		private void InitSite(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
+		{
+			// The feature's parent is cast to SPWeb, so this receiver only works for a web-scoped
+			// feature. The using block disposes that web once the counters are written.
+			using (SPWeb web = (SPWeb)properties.Feature.Parent)
+			{
+				IConfigurationSettingsReader configurationSettingsReader = ConfigurationSettingsReaderFactory.GetConfigurationSettingsReader();
+				// Both counters are keyed by the web's URL and stored as the string "0". The pages
+				// later parse them with int.Parse, so they must stay integer text.
+				configurationSettingsReader.AddSettingValue(web.Url, "NoOfPageViews", "0");
+				configurationSettingsReader.AddSettingValue(web.Url, "NoOfDownloads", "0");
+			}
+		}
+	}
+}
