@@ -352,7 +352,7 @@ namespace DorneNia.NET.Repositories
                 publishingPage.PageStatus.CheckedOutTo.CorrespondingSharepointUser = page.File.CheckedOutBy;
                 publishingPage.PageStatus.CheckedOutTo.Username = page.File.CheckedOutBy.LoginName;
                 publishingPage.PageStatus.PageCurrentStatusString = "Checked out to " + page.File.CheckedOutBy.Name;
-                publishingPage.PageStatus.PageCurrentStatus = PageCurrentStatus.Checkout;
+                publishingPage.PageStatus.PageCurrentStatus = PageCurrentStatus.CheckedOut;
             }
             else
             {

@@ -1,12 +1,13 @@
 namespace DorneNia.NET.Repositories
 {
     /// <summary>
-    /// The explicit values 0 to 2 fix the numeric form of each status.
+    /// The explicit values fix the numeric form of each status.
     /// </summary>
     public enum PageCurrentStatus
     {
-        Checkout = 0,
+        CheckedOut = 0,
         Draft = 1,
-        Published = 2
+        Published = 2,
+        PendingApproval = 3
     }
 }

@@ -96,8 +96,8 @@ namespace DorneNia.NET.Core.Global.ConfigurationSettingsReader
         }
 
         /// <summary>
-        /// Changes only the list and not the session cache, so GetSettingValue returns the old
-        /// value until InitSettings runs again. A key with no match does nothing.
+        /// Changes the list and the session cache, so GetSettingValue returns the new value at
+        /// once. A key with no match does nothing.
         /// </summary>
         public void UpdateSettingValue(string key, string value)
         {
@@ -128,6 +128,7 @@ namespace DorneNia.NET.Core.Global.ConfigurationSettingsReader
                         web.AllowUnsafeUpdates = true;
                         item["Value"] = value;
                         item.Update();
+                        objectPersistenceStorage.UpdateInStorage(key, value);
                         // This is not reached if Update throws, so the flag stays set for this
                         // web.
                         web.AllowUnsafeUpdates = false;

@@ -85,7 +85,7 @@ namespace DorneNia.NET.Web.Controls
         }
 
         /// <summary>
-        /// Returns null rather than an empty collection unless the node is a publishing page item.
+        /// Returns null rather than an empty collection unless the node is a site item.
         /// For those, children are fetched fresh from the repository and not cached.
         /// </summary>
         public override SiteMapNodeCollection GetChildNodes(SiteMapNode node)
@@ -93,7 +93,7 @@ namespace DorneNia.NET.Web.Controls
             SiteMapNodeCollection nodeCollection = null;
 
             // An empty Description is skipped first because int.Parse would throw on it.
-            if (node.Description != string.Empty && int.Parse(node.Description) == (int)NavigationItemType.PublishingPageItem)
+            if (node.Description != string.Empty && int.Parse(node.Description) == (int)NavigationItemType.Site)
             {
                 nodeCollection = new SiteMapNodeCollection();
 

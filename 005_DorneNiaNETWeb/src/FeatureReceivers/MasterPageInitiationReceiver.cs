@@ -1,8 +1,5 @@
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.WebControls;
-using Microsoft.SharePoint.Security;
-using Microsoft.SharePoint.Administration;
-using Microsoft.SharePoint.Workflow;
 
 namespace DorneNia.NET.Web.FeatureReceivers
 {

@@ -7,7 +7,6 @@ using Microsoft.SharePoint.WebPartPages;
 using System.Web.UI.WebControls.WebParts;
 using Microsoft.SharePoint.WebControls;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Utilities;
 using DorneNia.NET.Repositories;
 using DorneNia.NET.Core;
 using DorneNia.NET.Services;
@@ -38,7 +37,7 @@ namespace DorneNia.NET.Web.Pages
         {
             base.OnPreInit(e);
             siteRepository = RepositoriesFactory.GetSiteRepository();
-            siteController = ControllerFactory.CreateSiteController();
+            siteController = ControllerFactory.GetSiteController();
             userRepository = RepositoriesFactory.GetUserRepository();
             configurationSettingsReader = ConfigurationSettingsReaderFactory.GetConfigurationSettingsReader();
             webContext = WebContextFactory.GetWebContext();

@@ -72,7 +72,7 @@ namespace DorneNia.NET.Web.UserControls
 
         protected override void OnInit(EventArgs e)
         {
-            siteController = ControllerFactory.CreateSiteController();
+            siteController = ControllerFactory.GetSiteController();
             userRepository = RepositoriesFactory.GetUserRepository();
             siteRepository = RepositoriesFactory.GetSiteRepository();
             userService = ServicesFactory.GetUserService();

@@ -1,7 +1,5 @@
 using System.Security.Permissions;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Administration;
-using Microsoft.SharePoint.Security;
 using Microsoft.SharePoint.WebControls;
 using DorneNia.NET.Core.Global.ConfigurationSettingsReader;
 
