@@ -14,7 +14,7 @@ namespace Microsoft.SharePoint
         {
             if (id == null || !Regex.IsMatch(id, "^0x([0-9A-Fa-f]{2})+$"))
                 throw new ArgumentException("Not a content type id: " + id);
-            this.id = id.ToUpperInvariant();
+            this.id = "0x" + id.Substring(2).ToUpperInvariant();
         }
 
         public override string ToString() { return id; }
