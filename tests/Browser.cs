@@ -32,7 +32,8 @@ namespace DorneNia.NET.Tests
 
         /// <summary>
         /// Posts the form of the last page back as a browser would: hidden and text fields, checked
-        /// boxes, then the given name=value pairs (a button's name, or a field to change).
+        /// boxes, then the given name=value pairs (a button, or a field to change); a bare name
+        /// removes that field, as unchecking a box does.
         /// </summary>
         public string PostBack(string path, params string[] fields)
         {
@@ -46,7 +47,7 @@ namespace DorneNia.NET.Tests
             foreach (string field in fields)
             {
                 string[] pair = field.Split(new[] { '=' }, 2);
-                if (pair[1] == null) form.Remove(pair[0]); else form[pair[0]] = pair[1];
+                if (pair.Length == 1) form.Remove(pair[0]); else form[pair[0]] = pair[1];
             }
             return Send(path, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
         }

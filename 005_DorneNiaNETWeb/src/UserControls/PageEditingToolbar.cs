@@ -113,8 +113,8 @@ namespace DorneNia.NET.Web.UserControls
             base.OnPreRender(e);
             // Runs in PreRender so click handlers have already changed the page state first.
             GetPageDetails();
-            // Called after GetPageDetails, so a stored hidden state overrides the
-            // SetToolbarVisibility(true) made there.
+            // Called after GetPageDetails, so a stored hidden state overrides the visibility set
+            // there.
             GetToolbarVisibility();
         }
         #endregion Override Methods
@@ -323,7 +323,7 @@ namespace DorneNia.NET.Web.UserControls
                                 btnDelete.Visible = true;
                             }
                         }
-                        SetToolbarVisibility(true);
+                        plcToolbar.Visible = true;
                     }
                 }
                 else if (publishingPage.PageStatus.PageCurrentStatus == PageCurrentStatus.PendingApproval)
