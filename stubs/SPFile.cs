@@ -94,7 +94,6 @@ namespace Microsoft.SharePoint
         }
 
         public string Url { get; private set; }
-        public string Name { get { return Url.Substring(Url.LastIndexOf('/') + 1); } }
         public SPFileCollection Files { get { return new SPFileCollection(list, Url); } }
         public SPFolderCollection SubFolders { get { return new SPFolderCollection(list, Url); } }
     }

@@ -170,9 +170,6 @@ namespace Microsoft.SharePoint
             this.items = items.ToList();
         }
 
-        public int Count { get { return items.Count; } }
-        public SPListItem this[int index] { get { return items[index]; } }
-
         /// <summary>
         /// A new item, stored by its first Update.
         /// </summary>
@@ -276,7 +273,7 @@ namespace Microsoft.SharePoint
         public SPListItemVersion this[int index] { get { return new SPListItemVersion(labels[index]); } }
     }
 
-    public class SPFieldCollection : IEnumerable<SPField>
+    public class SPFieldCollection
     {
         private readonly SPList list;
         private readonly SPListItem item;
@@ -309,9 +306,6 @@ namespace Microsoft.SharePoint
         {
             fields.Add(new SPField(internalName, displayName, type, null));
         }
-
-        public IEnumerator<SPField> GetEnumerator() { return fields.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class SPField

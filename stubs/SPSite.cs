@@ -38,7 +38,7 @@ namespace Microsoft.SharePoint
             if (store == null) throw new System.IO.FileNotFoundException("No site collection holds " + requestedUrl);
         }
 
-        private SPSite(string url, string title, bool create)
+        private SPSite(string url, string title)
         {
             store = this;
             requestedUrl = SPUrl.Trim(url);
@@ -53,7 +53,7 @@ namespace Microsoft.SharePoint
         /// </summary>
         public static SPSite Add(string url, string title)
         {
-            SPSite site = new SPSite(url, title, true);
+            SPSite site = new SPSite(url, title);
             lock (farm)
             {
                 farm.RemoveAll(s => string.Equals(s.rootWeb.Url, site.rootWeb.Url, StringComparison.OrdinalIgnoreCase));
