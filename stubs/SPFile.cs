@@ -37,8 +37,8 @@ namespace Microsoft.SharePoint
         public void CheckOut()
         {
             if (Data.CheckedOutBy != null) throw new SPException("The file " + Name + " is checked out to " + Data.CheckedOutBy.LoginName + ".");
-            if (item.ParentList.ParentWeb.CurrentUser != null && !item.DoesUserHavePermissions(SPBasePermissions.EditListItems))
-                throw new UnauthorizedAccessException("Access denied: " + Name + " may not be checked out by " + CurrentUser().LoginName + ".");
+            if (!item.DoesUserHavePermissions(SPBasePermissions.EditListItems))
+                throw new UnauthorizedAccessException("Access denied: " + Name + " may not be checked out by this user.");
             Data.CheckedOutBy = CurrentUser();
             Data.LevelBeforeCheckOut = Data.Level;
             Data.Level = SPFileLevel.Checkout;

@@ -54,7 +54,8 @@ namespace Microsoft.SharePoint
     }
 
     /// <summary>
-    /// Signs a request in as the user its Basic credentials name, when the site has that user.
+    /// Signs a request in as the user its Basic credentials name, when the site has that user, and
+    /// answers an UnauthorizedAccessException that ends a request with a Basic challenge.
     /// </summary>
     public class SPBasicSignInModule : IHttpModule
     {
@@ -70,6 +71,16 @@ namespace Microsoft.SharePoint
                 string login = credentials.Split(':')[0];
                 if (new SPSite(context.Request.Url.AbsoluteUri).Users.Find(login) != null)
                     context.User = new GenericPrincipal(new GenericIdentity(login, "Basic"), new string[0]);
+            };
+            // A request ended by a refused right asks for credentials, as SharePoint does.
+            application.Error += delegate
+            {
+                HttpContext context = application.Context;
+                if (!(context.Server.GetLastError().GetBaseException() is UnauthorizedAccessException)) return;
+                context.ClearError();
+                context.Response.Clear();
+                context.Response.StatusCode = 401;
+                context.Response.AddHeader("WWW-Authenticate", "Basic realm=\"" + context.Request.Url.Host + "\"");
             };
         }
 

@@ -23,6 +23,7 @@ namespace DorneNia.NET.Tests
 
         public HttpStatusCode Status { get; private set; }
         public string Location { get; private set; }
+        public string Challenge { get; private set; }
         public string Body { get; private set; }
 
         public string Get(string path)
@@ -79,6 +80,7 @@ namespace DorneNia.NET.Tests
             {
                 Status = response.StatusCode;
                 Location = response.Headers["Location"];
+                Challenge = response.Headers["WWW-Authenticate"];
                 return Body = reader.ReadToEnd();
             }
         }

@@ -56,11 +56,17 @@ namespace DorneNia.NET.Tests
         public void Visitors_and_readers_get_no_buttons_nor_does_an_editor_on_a_page_checked_out_to_another()
         {
             string page = "/news/Pages/default.aspx";
-            Assert.DoesNotContain("pageEditingToolbar", new Browser(null).Get(page + "?PageView=Shared"));
-            Browser reader = new Browser("reader");
-            Assert.Contains("Status: ", reader.Get(page + "?PageView=Shared"));
+            Browser visitor = new Browser(null), reader = new Browser("reader");
+            Assert.DoesNotContain("pageEditingToolbar", visitor.Get(page + "?PageView=Shared"));
+            foreach (Browser refused in new[] { visitor, reader })
+            {
+                refused.Get("/Pages/download.aspx" + Edit);
+                Assert.Equal(HttpStatusCode.Unauthorized, refused.Status);
+                Assert.StartsWith("Basic", refused.Challenge);
+            }
+            Assert.Contains("Status: Published", reader.Get("/Pages/download.aspx?PageView=Shared"));
+            Assert.Contains("Version: 1.0", reader.Body);
             Assert.DoesNotContain("value=\"Check in\"", reader.Body);
-            Assert.Contains("Access denied", reader.Get(page + Edit));
 
             Browser admin = new Browser("admin");
             EnterEditMode(admin, page);
