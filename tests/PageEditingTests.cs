@@ -23,6 +23,10 @@ namespace DorneNia.NET.Tests
             Assert.Equal(page + "?PageView=Shared", editor.Location);
             Assert.Contains("This page has just been created", editor.Get(page + "?PageView=Shared"));
             Assert.Contains("Version: 0.1", editor.Body);
+            ShowButtonsOutsideEditMode(editor, page);
+            editor.PostBack(page + "?PageView=Shared", Toolbar + "btnCheckin=Check in");
+            Assert.Contains("<h1>A new page</h1>", editor.Get(page));
+            Assert.Contains("Status: Draft", editor.Body);
 
             EnterEditMode(editor, page);
             DateTime today = DateTime.Today, start = today.AddDays(today.AddDays(1).Month == today.Month ? 1 : -1);
@@ -36,8 +40,10 @@ namespace DorneNia.NET.Tests
             EnterEditMode(editor, page);
             Assert.Matches("Silver;color:White;[^>]*><a href=\"javascript:__doPostBack\\('[^']*" + startDay, editor.Body);
 
-            editor.PostBack(page + Edit, Toolbar + "btnPublish=Publish");
-            Assert.Contains("Status: Published", editor.Get(page));
+            ShowButtonsOutsideEditMode(editor, page);
+            editor.PostBack(page + "?PageView=Shared", Toolbar + "btnPublish=Publish");
+            Assert.Contains("<h1>Edited page</h1>", editor.Get(page));
+            Assert.Contains("Status: Published", editor.Body);
             Assert.Contains("Version: 1.0", editor.Body);
 
             EnterEditMode(editor, page);
@@ -100,6 +106,17 @@ namespace DorneNia.NET.Tests
             editor.PostBack(page + Edit, Toolbar + "fcDorneNiaNETPageLayout$value=/_catalogs/masterpage/layouts/homepage.aspx", Toolbar + "btnCheckin=Check in");
             Assert.Contains("alert('You have just changed the page layout.", editor.Body);
             Assert.Contains("document.location.href='" + page + "';", editor.Body);
+        }
+
+        /// <summary>
+        /// Hides and shows the toolbar of a page checked out to the editor: its buttons, in browse mode.
+        /// </summary>
+        private static void ShowButtonsOutsideEditMode(Browser editor, string page)
+        {
+            editor.Get(page + "?PageView=Shared");
+            editor.PostBack(page + "?PageView=Shared", "__EVENTTARGET=" + Toolbar + "btnHideToolbar");
+            editor.PostBack(page + "?PageView=Shared", "__EVENTTARGET=" + Toolbar + "btnHideToolbar");
+            Assert.Contains("value=\"Publish\"", editor.Body);
         }
 
         /// <summary>

@@ -42,8 +42,8 @@ namespace DorneNia.NET.Web.Controls
         {
             get
             {
-                // Outside edit mode the value is always null, and CheckIn then writes null into
-                // the item.
+                // Outside edit mode the value is the one stored in the current page's list item,
+                // so a check-in made there keeps it.
                 if (SPContext.Current.FormContext.FormMode == SPControlMode.Edit)
                 {
                     // Assumes OnLoad has created the control; before that the field control is
@@ -57,7 +57,7 @@ namespace DorneNia.NET.Web.Controls
                     else return customFieldControl.Value;
                 }
 
-                return null;
+                return SPContext.Current.ListItem[fieldName];
             }
         }
 
