@@ -61,6 +61,15 @@ namespace Microsoft.SharePoint
     {
         public void Init(HttpApplication application)
         {
+            // A web's own address opens its welcome page, as SharePoint does for a publishing web.
+            application.BeginRequest += delegate
+            {
+                string url = SPUrl.Trim(application.Context.Request.Url.AbsoluteUri);
+                SPWeb web;
+                try { web = new SPSite(url).OpenWeb(); }
+                catch (System.IO.FileNotFoundException) { return; }
+                if (string.Equals(web.Url, url, StringComparison.OrdinalIgnoreCase)) application.Context.Response.Redirect(web.Url + "/Pages/default.aspx");
+            };
             application.AuthenticateRequest += delegate
             {
                 HttpContext context = application.Context;

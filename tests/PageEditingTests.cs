@@ -54,6 +54,8 @@ namespace DorneNia.NET.Tests
             EnterEditMode(editor, page);
             editor.PostBack(page + Edit, Toolbar + "btnDelete=Delete");
             Assert.Equal("/", editor.Location);
+            editor.Get("/");
+            Assert.Equal(Browser.Site + "/Pages/default.aspx", editor.Location);
             editor.Get(page);
             Assert.NotEqual(HttpStatusCode.OK, editor.Status);
         }

@@ -27,6 +27,8 @@ namespace DorneNia.NET.Tests
             Assert.Equal(HttpStatusCode.NotFound, visitor.Status);
             visitor.Get("/robots.txt");
             Assert.Equal(HttpStatusCode.NotFound, visitor.Status);
+            visitor.Get("/news/");
+            Assert.Equal(Browser.Site + "/news/Pages/default.aspx", visitor.Location);
         }
 
         [Theory]
