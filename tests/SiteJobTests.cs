@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -73,12 +74,13 @@ namespace DorneNia.NET.Tests
         }
 
         [Fact]
-        public void The_site_map_lists_sites_pages_and_links()
+        public void The_site_map_lists_sites_pages_and_links_once_in_order()
         {
+            // The new page is left out: the editing test may delete it before the provider is built.
             string map = visitor.Get("/_layouts/TestSiteMapProvider.aspx");
-            foreach (string link in new[] { ">DorneNia.NET<", Browser.Site + "/news\">News<", "/news/Pages/article.aspx\">An article<",
-                "http://www.example.com/\">DorneNia on the web<", "/Pages/download.aspx\">Download<" })
-                Assert.Contains(link, map);
+            Assert.Equal(new[] { Browser.Site + "\">DorneNia.NET", Browser.Site + "/news\">News", Browser.Site + "/news/Pages/article.aspx\">An article",
+                "http://www.example.com/\">DorneNia on the web", Browser.Site + "/Pages/download.aspx\">Download" },
+                Regex.Matches(map, "_txt\"[^>]*href=\"([^<]*)</a>").Cast<Match>().Select(m => m.Groups[1].Value).Where(l => !l.Contains("new-page")));
         }
 
         [Fact]

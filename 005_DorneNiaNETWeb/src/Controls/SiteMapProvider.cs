@@ -47,6 +47,7 @@ namespace DorneNia.NET.Web.Controls
                 ((int)rootNavigationItem.NavigationItemType).ToString());
 
             urlHash.Add(rootNavigationItem.Url, rootNode);
+            rootNode.ChildNodes = new SiteMapNodeCollection();
 
             for (int i = 0; i < rootNavigationItem.ChildNavigationItems.Count; i++)
             {
@@ -148,6 +149,7 @@ namespace DorneNia.NET.Web.Controls
         /// </summary>
         private void EnumerateChildNodesRecursive(ref SiteMapNode currentNode, NavigationItemEntity currentItem)
         {
+            currentNode.ChildNodes = new SiteMapNodeCollection();
             for (int i = 0; i < currentItem.ChildNavigationItems.Count; i++)
             {
                 NavigationItemEntity childNavigationItem = currentItem.ChildNavigationItems[i];
