@@ -56,9 +56,9 @@ namespace DorneNia.NET.Tests
             Assert.Equal("An article", controller.GetPublishingPage(Url + "/news/Pages/article.aspx").Title);
             Assert.Null(controller.GetPublishingPage(Url + "/Pages/missing.aspx", false));
 
-            Assert.Equal(new[] { "default.aspx", "download.aspx", "expired.aspx" },
+            Assert.Equal(new[] { "default.aspx", "download.aspx" },
                 controller.GetPublishingPages().Select(p => p.CorrespondingListItem.Name));
-            Assert.Equal(4, RepositoriesFactory.GetSiteRepository().GetPublishingPages(Url).Count);
+            Assert.Equal(3, RepositoriesFactory.GetSiteRepository().GetPublishingPages(Url).Count);
         }
 
         [Fact]
@@ -133,7 +133,7 @@ namespace DorneNia.NET.Tests
             INavigationRepository navigation = RepositoriesFactory.GetNavigationRepository();
             NavigationItemEntity root = navigation.GetFullNavigationItems();
             Assert.Equal(Url, navigation.GetRootNavigationItem().Url);
-            Assert.Equal(new[] { "News:Site", "DorneNia on the web:External", "A new page:Page", "Download:Page", "Expired page:Page" },
+            Assert.Equal(new[] { "News:Site", "DorneNia on the web:External", "A new page:Page", "Download:Page" },
                 root.ChildNavigationItems.Select(i => i.Title + ":" + i.NavigationItemType));
             NavigationItemEntity news = root.ChildNavigationItems[0];
             Assert.Equal(Url + "/news", news.Url);

@@ -45,7 +45,7 @@ namespace DorneNia.NET.Tests
         }
 
         [Fact]
-        public void Listing_drops_disabled_hidden_and_future_pages_unless_forced()
+        public void Listing_drops_disabled_hidden_future_and_expired_pages_unless_forced()
         {
             SPListItem hidden = Seed.AddPage(site.RootWeb, "hidden", "Hidden", "ArticlePage", false, true, true, DateTime.Now, DateTime.Now, 9).Item;
             hidden["Visible"] = false;
@@ -53,7 +53,7 @@ namespace DorneNia.NET.Tests
             Library.Open(Url + "/Pages/default.aspx", null);
             ISiteRepository repository = RepositoriesFactory.GetSiteRepository();
 
-            Assert.Equal(new[] { "default.aspx", "download.aspx", "expired.aspx", "new-page.aspx" },
+            Assert.Equal(new[] { "default.aspx", "download.aspx", "new-page.aspx" },
                 repository.GetPublishingPages(Url, false).Select(p => p.CorrespondingListItem.Name).OrderBy(n => n));
             Assert.Equal(new[] { "default.aspx", "new-page.aspx", "download.aspx", "disabled.aspx", "future.aspx", "expired.aspx", "hidden.aspx" },
                 repository.GetPublishingPages(Url, true).Select(p => p.CorrespondingListItem.Name));

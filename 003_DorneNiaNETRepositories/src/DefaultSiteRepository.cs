@@ -298,10 +298,9 @@ namespace DorneNia.NET.Repositories
                         this.SetPageDetails(parentWeb, item, ref newPage);
 
                         bool publishingPage = true;
-                        // Date window check: a page not always published is dropped while its
-                        // start date is still ahead; an always-published page is dropped only when
-                        // it can expire and its end date has passed. Times compare against local
-                        // DateTime.Now.
+                        // Date window check, as for a single page: a page not always published is
+                        // dropped while its start date is still ahead, and a page that can expire
+                        // once its end date has passed. Times compare against local DateTime.Now.
                         if (!forceLoad)
                         {
                             if (!newPage.AlwaysPublished)
@@ -309,13 +308,10 @@ namespace DorneNia.NET.Repositories
                                 if (newPage.PublishingStartDate > DateTime.Now)
                                     publishingPage = false;
                             }
-                            else
+                            if (!newPage.NeverExpired)
                             {
-                                if (!newPage.NeverExpired)
-                                {
-                                    if (newPage.PublishingEndDate < DateTime.Now)
-                                        publishingPage = false;
-                                }
+                                if (newPage.PublishingEndDate < DateTime.Now)
+                                    publishingPage = false;
                             }
                         }
 
