@@ -1,10 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
 using DorneNia.NET.Core;
 using DorneNia.NET.Core.Exceptions;
 using DorneNia.NET.Core.Global;
 using DorneNia.NET.Core.Global.ConfigurationSettingsReader;
 using DorneNia.NET.Repositories;
+using DorneNia.NET.Services;
 using Microsoft.SharePoint;
 using Xunit;
 
@@ -57,6 +59,16 @@ namespace DorneNia.NET.Tests
                 repository.GetPublishingPages(Url, false).Select(p => p.CorrespondingListItem.Name).OrderBy(n => n));
             Assert.Equal(new[] { "default.aspx", "new-page.aspx", "download.aspx", "disabled.aspx", "future.aspx", "expired.aspx", "hidden.aspx" },
                 repository.GetPublishingPages(Url, true).Select(p => p.CorrespondingListItem.Name));
+        }
+
+        [Fact]
+        public void A_page_layout_is_read_from_the_master_page_gallery_only()
+        {
+            SPListItem download = site.RootWeb.GetFile(Url + "/Pages/download.aspx").Item;
+            download["DorneNiaNETPageLayout"] = "/Pages/default.aspx";
+            download.Update();
+            Library.Open(Url + "/Pages/download.aspx", "editor");
+            Assert.Throws<FileNotFoundException>(() => ServicesFactory.GetSiteService().GetPageLayoutContent(Url + "/pages/download.aspx"));
         }
 
         [Fact]

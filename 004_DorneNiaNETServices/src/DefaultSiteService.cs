@@ -51,23 +51,27 @@ namespace DorneNia.NET.Services
             // from SPContext would still carry the caller's rights.
             SPSecurity.RunWithElevatedPrivileges(delegate()
             {
-                var spSite = new SPSite(SPContext.Current.Web.Url);
-                var spWeb = spSite.RootWeb;
+                using (var spSite = new SPSite(SPContext.Current.Web.Url))
+                {
+                    var spWeb = spSite.RootWeb;
 
-                // The name is resolved against the root web of the current site collection, not
-                // the current web.
-                var pageLayout = spWeb.GetFile(pageLayoutFilename);
-                byte[] arrPageLayout = pageLayout.OpenBinary();
-                MemoryStream memStream = new MemoryStream(arrPageLayout);
-                StreamReader reader = new StreamReader(memStream);
-                // StreamReader picks its encoding from a byte order mark and otherwise reads
-                // UTF-8.
-                content = reader.ReadToEnd();
-                reader.Close();
-                memStream.Close();
+                    // The name is resolved against the root web of the current site collection,
+                    // not the current web. Only a file of the Master Page Gallery is read with
+                    // these rights.
+                    var pageLayout = spWeb.GetFile(pageLayoutFilename);
+                    if (pageLayout.Item.ParentList.Title != "Master Page Gallery")
+                        throw new FileNotFoundException("No page layout at " + pageLayoutFilename);
+                    byte[] arrPageLayout = pageLayout.OpenBinary();
+                    MemoryStream memStream = new MemoryStream(arrPageLayout);
+                    StreamReader reader = new StreamReader(memStream);
+                    // StreamReader picks its encoding from a byte order mark and otherwise reads
+                    // UTF-8.
+                    content = reader.ReadToEnd();
+                    reader.Close();
+                    memStream.Close();
 
-                spSite.Dispose();
-                spWeb.Dispose();
+                    spWeb.Dispose();
+                }
             });
 
             return content;
