@@ -148,7 +148,7 @@ namespace DorneNia.NET.Tests
         [Fact]
         public void The_session_store_and_web_context_serve_the_request()
         {
-            System.Web.HttpContext context = Library.Open(Url + "/Pages/My%20Page.aspx?View=1", "editor");
+            System.Web.HttpContext context = Library.Open(Url + "/Pages/Editor's%20Page.aspx?View=1", "editor");
             IObjectPersistenceStorage storage = ObjectPersistenceStorageFactory.GetObjectPersistenceStorage();
             storage.SetInStorage("key", 1);
             storage.UpdateInStorage("key", 2);
@@ -162,9 +162,9 @@ namespace DorneNia.NET.Tests
 
             IWebContext web = WebContextFactory.GetWebContext();
             Assert.True(web.IsUserAuthenticated());
-            Assert.Equal("/Pages/My%20Page.aspx", web.GetAbsolutePath());
+            Assert.Equal("/Pages/Editor's%20Page.aspx", web.GetAbsolutePath());
             web.RedirectAfterPageLayoutChange();
-            Assert.Contains("document.location.href='/Pages/My%20Page.aspx';", context.Response.Output.ToString());
+            Assert.Contains("document.location.href='/Pages/Editor\\u0027s%20Page.aspx';", context.Response.Output.ToString());
         }
     }
 }

@@ -19,6 +19,7 @@ namespace DorneNia.NET.Tests
             Assert.Contains("<div id=\"Homepage\">", visitor.Get("/Pages/default.aspx"));
             Assert.Contains("<div id=\"masterHeader\">", visitor.Body);
             Assert.Contains("<div id=\"ArticlePage\">", visitor.Get("/news/pages/ARTICLE.aspx"));
+            Assert.Contains("<div id=\"ArticlePage\">", visitor.Get("/news/Pages/article.aspx?q=a%20b"));
 
             visitor.Get("/_catalogs/masterpage/default.master");
             Assert.Equal(HttpStatusCode.Forbidden, visitor.Status);

@@ -23,7 +23,7 @@ namespace DorneNia.NET.Core.Global
             // The query is removed with a text replace, so the same text elsewhere in the URL is
             // removed too. For example, "/a?x" becomes "/a".
             if (query != string.Empty)
-                result = result.ToLower().Replace(query.ToLower(), string.Empty);
+                result = result.ToLower().Replace(query.ToLower().Replace("%20", " "), string.Empty);
 
             return result;
         }

@@ -125,13 +125,13 @@ namespace DorneNia.NET.Core.Global.ConfigurationSettingsReader
                     foreach (SPListItem item in list.GetItems(query))
                     {
                         // We need "unsafe updates" to be able to update the item
-                        web.AllowUnsafeUpdates = true;
+                        rootWeb.AllowUnsafeUpdates = true;
                         item["Value"] = value;
                         item.Update();
                         objectPersistenceStorage.UpdateInStorage(key, value);
                         // This is not reached if Update throws, so the flag stays set for this
                         // web.
-                        web.AllowUnsafeUpdates = false;
+                        rootWeb.AllowUnsafeUpdates = false;
                     }
 
                     break;

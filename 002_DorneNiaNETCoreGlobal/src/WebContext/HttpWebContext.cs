@@ -46,7 +46,7 @@ namespace DorneNia.NET.Core.Global.WebContext
             context.Response.Write(@"
     <script language=""javascript"" type=""text/javascript"">
         alert('You have just changed the page layout. Please refresh your browser in case it still displays the previous page layout.');
-        document.location.href='" + GetAbsolutePath() + @"';
+        document.location.href='" + HttpUtility.JavaScriptStringEncode(GetAbsolutePath()) + @"';
     </script>
 ");
         }
