@@ -80,6 +80,7 @@ namespace DorneNia.NET.Tests
             Assert.Equal(Url + "/events", events.Url);
             Assert.Same(events, new SPSite(Url + "/EVENTS/Pages/x.aspx").OpenWeb());
             Assert.Same(site.RootWeb, events.ParentWeb);
+            Assert.Empty(repository.GetPublishingPages(events.Url));
         }
 
         [Fact]

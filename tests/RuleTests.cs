@@ -8,6 +8,7 @@ using DorneNia.NET.Core.Global.ConfigurationSettingsReader;
 using DorneNia.NET.Repositories;
 using DorneNia.NET.Services;
 using Microsoft.SharePoint;
+using Microsoft.SharePoint.Navigation;
 using Xunit;
 
 namespace DorneNia.NET.Tests
@@ -69,6 +70,15 @@ namespace DorneNia.NET.Tests
             download.Update();
             Library.Open(Url + "/Pages/download.aspx", "editor");
             Assert.Throws<FileNotFoundException>(() => ServicesFactory.GetSiteService().GetPageLayoutContent(Url + "/pages/download.aspx"));
+        }
+
+        [Fact]
+        public void A_sub_site_listing_itself_is_not_descended_again()
+        {
+            new SPSite(Url + "/news").OpenWeb().Navigation.TopNavigationBar.AddAsLast(new SPNavigationNode("News", "/news", false));
+            Library.Open(Url + "/news/Pages/article.aspx", null);
+            NavigationItemEntity news = RepositoriesFactory.GetNavigationRepository().GetFullNavigationItems().ChildNavigationItems[0];
+            Assert.Equal(new[] { "News:0", "An article:0" }, news.ChildNavigationItems.Select(i => i.Title + ":" + i.ChildNavigationItems.Count));
         }
 
         [Fact]

@@ -110,8 +110,6 @@ namespace DorneNia.NET.Repositories
         /// <param name="currentNavigationItem">item to append child navigation items too</param>
         private void GetChildNavigationItems(SPWeb rootWeb, SPWeb parentWeb, ref NavigationItemEntity currentNavigationItem)
         {
-            // The recursion has no depth limit or visited set; a navigation bar that links back to
-            // an ancestor web would recurse until the stack overflows.
             SPNavigationNodeCollection nodes = parentWeb.Navigation.TopNavigationBar;
 
             foreach (SPNavigationNode node in nodes)
@@ -132,7 +130,12 @@ namespace DorneNia.NET.Repositories
                     {
                         using (SPWeb childWeb = childSite.OpenWeb())
                         {
-                            GetChildNavigationItems(rootWeb, childWeb, ref childNavigationItem);
+                            // A url already on this item's path, as when an inherited navigation
+                            // bar lists the web itself or an ancestor, is listed but not descended.
+                            bool onPath = false;
+                            for (NavigationItemEntity ancestor = currentNavigationItem; ancestor != null; ancestor = ancestor.ParentNavigationItem)
+                                if (string.Equals(ancestor.Url, childNavigationItem.Url, System.StringComparison.OrdinalIgnoreCase)) onPath = true;
+                            if (!onPath) GetChildNavigationItems(rootWeb, childWeb, ref childNavigationItem);
                         }
                     }
                 }

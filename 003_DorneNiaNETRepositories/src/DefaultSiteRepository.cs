@@ -233,16 +233,15 @@ namespace DorneNia.NET.Repositories
             masterPages.Add(BaseIdValueEntity.CreateBaseIdValueEntity("*Leave as is*", string.Empty));
             SPWeb currentWeb = this.GetCurrentWeb();
             SPSite currentSite = currentWeb.Site;
-            using (SPWeb rootSite = currentSite.RootWeb)
+            // The root web belongs to the context's site, so it is not disposed here.
+            SPWeb rootSite = currentSite.RootWeb;
+            SPList masterPageGallery = rootSite.Lists["Master Page Gallery"];
+            foreach (SPListItem item in masterPageGallery.Items)
             {
-                SPList masterPageGallery = rootSite.Lists["Master Page Gallery"];
-                foreach (SPListItem item in masterPageGallery.Items)
+                // Case-insensitive substring test on the file name for ".master".
+                if (item.Name.ToLower().Contains(".master"))
                 {
-                    // Case-insensitive substring test on the file name for ".master".
-                    if (item.Name.ToLower().Contains(".master"))
-                    {
-                        masterPages.Add(BaseIdValueEntity.CreateBaseIdValueEntity(item.Name, "/" + item.Url));
-                    }
+                    masterPages.Add(BaseIdValueEntity.CreateBaseIdValueEntity(item.Name, "/" + item.Url));
                 }
             }
 
@@ -265,6 +264,8 @@ namespace DorneNia.NET.Repositories
                 using (SPWeb parentWeb = parentSite.OpenWeb())
                 {
                     SPList library = this.GetPagesLibrary(parentWeb);
+                    // A web without a Pages library has no pages to list.
+                    if (library == null) return publishingPages;
                     SPQuery query = new SPQuery();
 
                     // Without forceLoad the CAML filter keeps enabled and visible pages; both
