@@ -47,6 +47,7 @@ namespace DorneNia.NET.Tests
             Assert.Contains("Version: 1.0", editor.Body);
 
             EnterEditMode(editor, page);
+            Assert.Contains("value=\"Edited page\" name=\"ctl00$PlaceHolderMain$fcTitle$value\"", editor.Get(page + Edit));
             editor.PostBack(page + Edit, "ctl00$PlaceHolderMain$fcTitle$value=Not kept", Toolbar + "btnUndoCheckout=Undo check-out");
             Assert.Contains("<h1>Edited page</h1>", editor.Get(page));
             Assert.Contains("Status: Published", editor.Body);

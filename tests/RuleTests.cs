@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using DorneNia.NET.Core;
@@ -7,6 +8,7 @@ using DorneNia.NET.Core.Global;
 using DorneNia.NET.Core.Global.ConfigurationSettingsReader;
 using DorneNia.NET.Repositories;
 using DorneNia.NET.Services;
+using DorneNia.NET.Web.Controls;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Navigation;
 using Xunit;
@@ -73,12 +75,17 @@ namespace DorneNia.NET.Tests
         }
 
         [Fact]
-        public void A_sub_site_listing_itself_is_not_descended_again()
+        public void A_sub_site_listing_itself_is_not_descended_again_and_the_site_map_root_has_no_parent()
         {
             new SPSite(Url + "/news").OpenWeb().Navigation.TopNavigationBar.AddAsLast(new SPNavigationNode("News", "/news", false));
             Library.Open(Url + "/news/Pages/article.aspx", null);
             NavigationItemEntity news = RepositoriesFactory.GetNavigationRepository().GetFullNavigationItems().ChildNavigationItems[0];
             Assert.Equal(new[] { "News:0", "An article:0" }, news.ChildNavigationItems.Select(i => i.Title + ":" + i.ChildNavigationItems.Count));
+
+            SiteMapProvider provider = new SiteMapProvider();
+            provider.Initialize("siteMap", new NameValueCollection());
+            Assert.Null(provider.RootNode.ParentNode);
+            Assert.Same(provider.RootNode, provider.FindSiteMapNode(Url + "/news").ParentNode);
         }
 
         [Fact]

@@ -9,8 +9,8 @@ using DorneNia.NET.Services;
 namespace DorneNia.NET.Web.Controls
 {
     /// <summary>
-    /// Shows a publishing field as text in display mode, or as an editing control on postbacks
-    /// outside display mode.
+    /// Shows a publishing field as text in display mode, or as an editing control outside display
+    /// mode.
     /// </summary>
     public class FieldViewer : Control
     {
@@ -92,11 +92,11 @@ namespace DorneNia.NET.Web.Controls
                     this.Controls.Add(fieldValueLiteral);
                 }
             }
-            else if (SPContext.Current.FormContext.FormMode != SPControlMode.Display && Page.IsPostBack)
+            else if (SPContext.Current.FormContext.FormMode != SPControlMode.Display)
             {
-                // Edit controls are created only on postback, which is when CheckIn reads
-                // FieldValue. The lookup uses the display name, while the item is written under
-                // FieldName.
+                // Edit controls are created on every request outside display mode, so the first
+                // one shows them and CheckIn reads FieldValue on the postback. The lookup uses the
+                // display name, while the item is written under FieldName.
                 customFieldControl = siteService.GetPublishingFieldControl(fieldDisplayName);
 
                 if (customFieldControl != null)

@@ -35,8 +35,8 @@ namespace DorneNia.NET.Web.Controls
             NavigationItemEntity rootNavigationItem = navigationRepository.GetFullNavigationItems();
 
             #region Build Site Map Tree
-            // Keys are node URLs; Hashtable.Add throws on a duplicate URL, so two navigation items
-            // sharing a URL stop initialization.
+            // Keys are node URLs; of two navigation items sharing a URL, as when a sub-site lists
+            // a link of its parent again, the table keeps the first.
             urlHash = new Hashtable();
 
             rootNode = new SiteMapNode(
@@ -61,7 +61,7 @@ namespace DorneNia.NET.Web.Controls
 
                 // The parent is set before recursing, so descendants can walk up to the root.
                 childNode.ParentNode = rootNode;
-                urlHash.Add(childNavigationItem.Url, childNode);
+                if (!urlHash.ContainsKey(childNavigationItem.Url)) urlHash.Add(childNavigationItem.Url, childNode);
                 // Children are filled recursively before this node joins the root, so the tree is
                 // complete when it becomes reachable.
                 EnumerateChildNodesRecursive(ref childNode, childNavigationItem);
@@ -128,9 +128,10 @@ namespace DorneNia.NET.Web.Controls
 
         public override SiteMapNode GetParentNode(SiteMapNode node)
         {
-            // Looks the node up by key; a node missing from the table gives null here, and reading
-            // its parent then throws.
+            // Looks the node up by key. The root has no parent, and a node missing from the table
+            // has none known here.
             SiteMapNode parentNode = (SiteMapNode)urlHash[node.Key];
+            if (parentNode == null || parentNode == rootNode) return null;
             return parentNode.ParentNode;
         }
 
@@ -161,7 +162,7 @@ namespace DorneNia.NET.Web.Controls
                     ((int)childNavigationItem.NavigationItemType).ToString());
 
                 childNode.ParentNode = currentNode;
-                urlHash.Add(childNavigationItem.Url, childNode);
+                if (!urlHash.ContainsKey(childNavigationItem.Url)) urlHash.Add(childNavigationItem.Url, childNode);
                 EnumerateChildNodesRecursive(ref childNode, childNavigationItem);
                 currentNode.ChildNodes.Add(childNode);
             }

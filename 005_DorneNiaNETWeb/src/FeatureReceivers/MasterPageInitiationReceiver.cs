@@ -29,43 +29,37 @@ namespace DorneNia.NET.Web.FeatureReceivers
         private void SetWebMasterPage(SPFeatureReceiverProperties properties)
         {
             // The feature is assumed to be scoped to a web; the cast throws for any other parent.
+            // That web belongs to the platform and is not disposed here.
             SPWeb web = (SPWeb)properties.Feature.Parent;
 
-            try
+            // The top-level web has no parent, so nothing happens there.
+            if (web.ParentWeb != null)
             {
-                // The top-level web has no parent, so nothing happens there.
-                if (web.ParentWeb != null)
+                web.AllowUnsafeUpdates = true;
+
+                SPWeb parentWeb = web.ParentWeb;
+
+                try
                 {
-                    web.AllowUnsafeUpdates = true;
-
-                    SPWeb parentWeb = web.ParentWeb;
-
-                    try
+                    // The custom property is copied only when the parent has one. The standard
+                    // master URL is always copied.
+                    if (parentWeb.Properties["MasterPageUrl"] != null)
                     {
-                        // The custom property is copied only when the parent has one. The standard
-                        // master URL is always copied.
-                        if (parentWeb.Properties["MasterPageUrl"] != null)
-                        {
-                            web.Properties["MasterPageUrl"] = parentWeb.Properties["MasterPageUrl"];
-                            web.Properties.Update();
-                        }
+                        web.Properties["MasterPageUrl"] = parentWeb.Properties["MasterPageUrl"];
+                        web.Properties.Update();
+                    }
 
-                        web.MasterUrl = parentWeb.MasterUrl;
-                    }
-                    finally
-                    {
-                        // The parent web is disposed after use, before the child is updated.
-                        if(parentWeb != null) parentWeb.Dispose();
-                    }
-                    // Update is called before unsafe updates are turned off again, so the change
-                    // is saved with them still allowed.
-                    web.Update();
-                    web.AllowUnsafeUpdates = false;
+                    web.MasterUrl = parentWeb.MasterUrl;
                 }
-            }
-            finally
-            {
-                if(web != null) web.Dispose();
+                finally
+                {
+                    // The parent web is disposed after use, before the child is updated.
+                    if(parentWeb != null) parentWeb.Dispose();
+                }
+                // Update is called before unsafe updates are turned off again, so the change
+                // is saved with them still allowed.
+                web.Update();
+                web.AllowUnsafeUpdates = false;
             }
         }
     }
