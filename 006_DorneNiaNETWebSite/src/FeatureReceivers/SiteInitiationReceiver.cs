@@ -27,15 +27,13 @@ namespace DorneNia.NET.Web.Site.FeatureReceivers
 		private void InitSite(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
 		{
 			// The feature's parent is cast to SPWeb, so this receiver only works for a web-scoped
-			// feature. The using block disposes that web once the counters are written.
-			using (SPWeb web = (SPWeb)properties.Feature.Parent)
-			{
-				IConfigurationSettingsReader configurationSettingsReader = ConfigurationSettingsReaderFactory.GetConfigurationSettingsReader();
-				// Both counters are keyed by the web's URL and stored as the string "0". The pages
-				// later parse them with int.Parse, so they must stay integer text.
-				configurationSettingsReader.AddSettingValue(web.Url, "NoOfPageViews", "0");
-				configurationSettingsReader.AddSettingValue(web.Url, "NoOfDownloads", "0");
-			}
+			// feature. That web belongs to the platform and is not disposed here.
+			SPWeb web = (SPWeb)properties.Feature.Parent;
+			IConfigurationSettingsReader configurationSettingsReader = ConfigurationSettingsReaderFactory.GetConfigurationSettingsReader();
+			// Both counters are keyed by the web's URL and stored as the string "0". The pages
+			// later parse them with int.Parse, so they must stay integer text.
+			configurationSettingsReader.AddSettingValue(web.Url, "NoOfPageViews", "0");
+			configurationSettingsReader.AddSettingValue(web.Url, "NoOfDownloads", "0");
 		}
 	}
 }
