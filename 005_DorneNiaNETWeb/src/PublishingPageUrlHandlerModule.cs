@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using System.Web.Hosting;
-using DorneNia.NET.Web;
 
 namespace DorneNia.NET.Web
 {
@@ -16,7 +15,7 @@ namespace DorneNia.NET.Web
         /// <summary>
         /// Static, so the flag is shared by all module instances in the domain.
         /// </summary>
-        private static bool wcfProviderInitialized = false;
+        private static bool pathProviderInitialized = false;
         private static object locker = new object();
 
         #endregion Variables and Members
@@ -40,14 +39,14 @@ namespace DorneNia.NET.Web
         {
             // Double-checked lock: the outer test skips the lock once the flag is set, and the
             // inner test stops two racing requests from registering the provider twice.
-            if(!wcfProviderInitialized)
+            if(!pathProviderInitialized)
             {
                 lock(locker)
                 {
-                    if(!wcfProviderInitialized)
+                    if(!pathProviderInitialized)
                     {
                         HostingEnvironment.RegisterVirtualPathProvider(new PublishingPagePathProvider());
-                        wcfProviderInitialized = true;
+                        pathProviderInitialized = true;
                     }
                 }
             }

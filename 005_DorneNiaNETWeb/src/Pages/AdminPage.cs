@@ -5,8 +5,6 @@ using DorneNia.NET.Services;
 using System.Web.UI.WebControls;
 using System.Web.UI;
 using DorneNia.NET.Repositories;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 
 namespace DorneNia.NET.Web.Pages
 {
