@@ -63,18 +63,14 @@ namespace DorneNia.NET.Repositories
         {
             SPWeb webCurrentSite = this.siteRepository.GetCurrentWeb();
             // Looks the user up by login name among all users known to the current web.
-            SPUser user = webCurrentSite.AllUsers[username];
-
-            return user;
+            return webCurrentSite.AllUsers[username];
         }
 
         public SPUser GetSystemAccount()
         {
             SPWeb webCurrentSite = this.siteRepository.GetCurrentWeb();
             // The system account comes from the site collection, not from the current web.
-            SPUser user = webCurrentSite.Site.SystemAccount;
-
-            return user;
+            return webCurrentSite.Site.SystemAccount;
         }
         #endregion
     }

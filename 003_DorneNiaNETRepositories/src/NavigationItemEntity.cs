@@ -120,10 +120,7 @@ namespace DorneNia.NET.Repositories
         /// </summary>
         public static NavigationItemEntity CreateNavigationItemEntity()
         {
-            // create instance of NavigationItemEntity
-            NavigationItemEntity entity = new NavigationItemEntity();
-
-            return entity;
+            return new NavigationItemEntity();
         }
     }
 }

@@ -319,10 +319,7 @@ namespace DorneNia.NET.Repositories
         /// </summary>
         public static PublishingPageEntity CreatePublishingPageEntity()
         {
-            // create instance of PublishingPageEntity
-            PublishingPageEntity entity = new PublishingPageEntity();
-
-            return entity;
+            return new PublishingPageEntity();
         }
     }
 }

@@ -100,11 +100,8 @@ namespace DorneNia.NET.Services
         {
             var targetPage = siteController.GetPublishingPage();
 
-            BaseFieldControl control = null;
             // An unknown field name makes the Fields indexer throw, not return null.
-            control = targetPage.CorrespondingListItem.Fields[fieldName].FieldRenderingControl;
-
-            return control;
+            return targetPage.CorrespondingListItem.Fields[fieldName].FieldRenderingControl;
         }
     }
 }

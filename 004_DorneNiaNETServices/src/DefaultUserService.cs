@@ -28,10 +28,9 @@ namespace DorneNia.NET.Services
             // Anonymous users get false without the item being read.
             if (!IsAuthenticated()) return false;
 
-            var itemPermissionLevel = SPBasePermissions.EditListItems;
             // This needs SPContext.Current.ListItem to be set, so only call it on a list item
             // page.
-            if (!SPContext.Current.ListItem.DoesUserHavePermissions(itemPermissionLevel)) return false;
+            if (!SPContext.Current.ListItem.DoesUserHavePermissions(SPBasePermissions.EditListItems)) return false;
 
             return true;
         }

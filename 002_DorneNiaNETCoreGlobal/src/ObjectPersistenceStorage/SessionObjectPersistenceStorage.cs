@@ -38,16 +38,7 @@ namespace DorneNia.NET.Core.Global.ObjectPersistenceStorage
             // Unfortunately in a multi-threaded environment it can happen that even while checking if the session contains an 
             // object, this object is deleted between this check and the request for the value itself.
 
-            object temp = HttpContext.Current.Session[key];
-
-            if (temp != null)
-            {
-                return temp;
-            }
-            else
-            {
-                return null;
-            }
+            return HttpContext.Current.Session[key];
         }
 
         /// <summary>

@@ -78,8 +78,7 @@ namespace DorneNia.NET.Web.Controls
         {
             if(urlHash.ContainsKey(rawUrl))
             {
-                SiteMapNode node1 = (SiteMapNode)urlHash[rawUrl];
-                return node1;
+                return (SiteMapNode)urlHash[rawUrl];
             }
 
             return null;
