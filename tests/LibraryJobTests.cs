@@ -14,7 +14,8 @@ using Xunit;
 namespace DorneNia.NET.Tests
 {
     /// <summary>
-    /// Jobs 10 to 16: the library as a caller uses it, on a seeded site.
+    /// The library as a caller uses it, on a seeded site: settings, pages, new pages and sites,
+    /// catalogues, users and rights, navigation, the session store and the web context.
     /// </summary>
     public class LibraryJobTests
     {

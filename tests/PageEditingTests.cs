@@ -6,7 +6,7 @@ using Xunit;
 namespace DorneNia.NET.Tests
 {
     /// <summary>
-    /// Job 6, over HTTP: editing a page through the toolbar, and the branches it rests on.
+    /// Over HTTP: editing a page through the toolbar, and the branches it rests on.
     /// </summary>
     [Collection("site")]
     public class PageEditingTests

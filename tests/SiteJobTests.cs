@@ -6,7 +6,8 @@ using Xunit;
 namespace DorneNia.NET.Tests
 {
     /// <summary>
-    /// Jobs 1 to 5 and 7 to 9, over HTTP against the example site.
+    /// Over HTTP against the example site: pages, availability, counters, features, field values,
+    /// the site map and resource text.
     /// </summary>
     [Collection("site")]
     public class SiteJobTests
