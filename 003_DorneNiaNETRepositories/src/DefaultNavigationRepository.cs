@@ -5,12 +5,12 @@ using Microsoft.SharePoint.Navigation;
 namespace DorneNia.NET.Repositories
 {
     /// <summary>
-    /// Default Dependency injector repository for INavigateionRepository
+    /// Default Dependency injector repository for INavigationRepository
     /// </summary>
     public class DefaultNavigationRepository : INavigationRepository
     {
         /// <summary>
-        /// ocal instance of site repository
+        /// local instance of site repository
         /// </summary>
         private ISiteRepository siteRepository;
 

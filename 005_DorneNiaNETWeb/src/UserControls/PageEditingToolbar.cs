@@ -119,7 +119,7 @@ namespace DorneNia.NET.Web.UserControls
         }
         #endregion Override Methods
 
-        #region Event Handers
+        #region Event Handlers
 
         protected void Publish_Click(object sender, EventArgs e)
         {

@@ -7,24 +7,24 @@ namespace DorneNia.NET.Web.Site.FeatureReceivers
 {
 	public class SiteInitiationReceiver : SPFeatureReceiver
 	{
-		public override void FeatureActivated(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
+		public override void FeatureActivated(SPFeatureReceiverProperties properties)
 		{
 			InitSite(properties);
 		}
 
-		public override void FeatureDeactivating(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
+		public override void FeatureDeactivating(SPFeatureReceiverProperties properties)
 		{
 		}
 
-		public override void FeatureInstalled(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
+		public override void FeatureInstalled(SPFeatureReceiverProperties properties)
 		{
 		}
 
-		public override void FeatureUninstalling(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
+		public override void FeatureUninstalling(SPFeatureReceiverProperties properties)
 		{
 		}
 
-		private void InitSite(Microsoft.SharePoint.SPFeatureReceiverProperties properties)
+		private void InitSite(SPFeatureReceiverProperties properties)
 		{
 			// The feature's parent is cast to SPWeb, so this receiver only works for a web-scoped
 			// feature. That web belongs to the platform and is not disposed here.
