@@ -8,8 +8,8 @@ namespace DorneNia.NET.Repositories
     public class BaseIdValueEntity
     {
         #region private
+        private string id;
         private string value;
-        private string title;
         #endregion
 
         #region constructors
@@ -19,8 +19,8 @@ namespace DorneNia.NET.Repositories
         /// </summary>
         private BaseIdValueEntity(string title, string value)
         {
-            this.value = value;
-            this.title = title;
+            this.id = value;
+            this.value = title;
         }
         #endregion
 
@@ -30,9 +30,8 @@ namespace DorneNia.NET.Repositories
         /// </summary>
         public string Id
         {
-            // Id is backed by the field named value, and Value by the field named title.
-            get { return this.value; }
-            set { this.value = value; }
+            get { return this.id; }
+            set { this.id = value; }
         }
 
         /// <summary>
@@ -40,8 +39,8 @@ namespace DorneNia.NET.Repositories
         /// </summary>
         public string Value
         {
-            get { return this.title; }
-            set { this.title = value; }
+            get { return this.value; }
+            set { this.value = value; }
         }
 
         public static BaseIdValueEntity CreateBaseIdValueEntity()
