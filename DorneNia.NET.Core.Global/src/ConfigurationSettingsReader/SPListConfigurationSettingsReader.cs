@@ -26,11 +26,11 @@ namespace DorneNia.NET.Core.Global.ConfigurationSettingsReader
 
             if (objectPersistenceStorage.ContainsInStorage(key))
             {
-                object temp = objectPersistenceStorage.GetFromStorage(key);
+                object storedValue = objectPersistenceStorage.GetFromStorage(key);
 
-                if (temp != null)
+                if (storedValue != null)
                 {
-                    result = (string)temp;
+                    result = (string)storedValue;
                 }
             }
 
